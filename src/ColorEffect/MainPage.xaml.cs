@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -22,7 +20,6 @@ using System.Windows.Threading;
 using Coding4Fun.Phone.Controls;
 using Microsoft.Advertising.Mobile.UI;
 using System.Net.NetworkInformation;
-using System.Windows.Resources;
 using Microsoft.Phone;
 
 

@@ -166,6 +166,7 @@ namespace ColorEffect
                     Message = ex.Message,
                     FontSize = 26
                 };
+                toast.Show();
             }
         }
 
@@ -292,6 +293,7 @@ namespace ColorEffect
                         Message = ex.Message,
                         FontSize = 26
                     };
+                    toast.Show();
                 });
             }
         }
