@@ -148,14 +148,12 @@ namespace Microsoft.Phone.Shell
         }
     }
 
+    // Its icon is not drawn.
     public class ApplicationBarIconButton : ApplicationBarMenuItem
     {
         public ApplicationBarIconButton(Uri iconUri)
         {
-            IconUri = iconUri;
         }
-
-        public Uri IconUri { get; set; }
     }
 
     public enum IdleDetectionMode
