@@ -40,14 +40,12 @@ namespace System.Windows.Media
     {
     }
 
+    // Nothing is painted with it.
     public class SolidColorBrush : Brush
     {
         public SolidColorBrush(Color color)
         {
-            Color = color;
         }
-
-        public Color Color { get; set; }
     }
 
     public class ImageSource : DependencyObject
