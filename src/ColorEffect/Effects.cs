@@ -243,27 +243,19 @@ namespace ColorEffect
 
             int px1 = xx1 < xx2 ? xx1 : xx2;
             int px2 = xx1 > xx2 ? xx1 : xx2;
+            int py1 = xx1 < xx2 ? yy1 : yy2;
+            int py2 = xx1 < xx2 ? yy2 : yy1;
 
-            float a;
-            if (xx2 - xx1 != 0)
-            {
-                a = (float)(yy2 - yy1) / (float)(xx2 - xx1);
-            }
-            else
-            {
-                a = 0;    // gradient
-
-            }
-
-
-            float b = yy1 - a * xx1;
+            // one position a pixel along the longer side, so steep and vertical strokes are painted too
+            int steps = Math.Max(px2 - px1, Math.Abs(py2 - py1));
 
             int mx = leftMargin + imgWidth;
             int my = topMargin + imgHeight;
 
-            for (int x = px1; x < px2; x++)
+            for (int step = 0; step < steps; step++)
             {
-                int y = (int)((a * x) + b);
+                int x = px1 + (px2 - px1) * step / steps;
+                int y = py1 + (py2 - py1) * step / steps;
 
                 int yyy = y - topMargin;
                 int xxx = x - leftMargin;

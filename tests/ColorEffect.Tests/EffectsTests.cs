@@ -30,6 +30,8 @@ namespace ColorEffect.Tests
             Assert.Equal(new int[] { 44, 45, 46, 54, 55, 56, 64, 65, 66 }, Painted(Effects.ColorPixels(241, 67, 240, 67)));
             Effects.InitColorEffect(source, 10, 10);
             Assert.Equal(new int[] { 48, 49, 58, 59, 68, 69 }, Painted(Effects.ColorPixels(250, 67, 244, 67)));
+            Effects.InitColorEffect(source, 10, 10);
+            Assert.Equal(new int[] { 34, 35, 36, 44, 45, 46, 54, 55, 56, 64, 65, 66, 74, 75, 76, 84, 85, 86 }, Painted(Effects.ColorPixels(240, 70, 240, 66)));
         }
 
         private int[] Painted(int[] result)
