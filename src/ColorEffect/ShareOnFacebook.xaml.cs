@@ -285,6 +285,10 @@ namespace ColorEffect
             {
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                 {
+                    ProgressBarPanel.Visibility = Visibility.Collapsed;
+                    SharePhotoPanel.Opacity = 1;
+                    btnUpload.IsEnabled = true;
+
                     ToastPrompt toast = new ToastPrompt()
                     {
                         Background = new SolidColorBrush(Colors.Black),

@@ -65,12 +65,15 @@ namespace ColorEffect.Tests
         }
 
         [Fact]
-        public void UploadThatFacebookRefusesShowsTheError()
+        public void UploadThatFacebookRefusesShowsTheErrorAndCanBeTriedAgain()
         {
             SignIn();
             Server.Tokens.Clear();
             Phone("type textPhotoName Refused", "bar Upload");
             Assert.Contains("[toast]  The remote server returned an error: (400) Bad Request.", WaitFor("(400)"));
+            Assert.Equal(Visibility.Collapsed, Element<StackPanel>("ProgressBarPanel").Visibility);
+            Assert.Equal(1, Element<StackPanel>("SharePhotoPanel").Opacity);
+            Assert.Contains("buttons: Upload;", Phone("bar"));
         }
     }
 }
