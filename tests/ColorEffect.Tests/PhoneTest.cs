@@ -22,7 +22,7 @@ namespace ColorEffect.Tests
             // enough for the splash workers of the pages that earlier tests left.
             Console.SetOut(Output);
             SynchronizationContext.SetSynchronizationContext(null);
-            ThreadPool.SetMinThreads(16, 16);
+            ThreadPool.SetMinThreads(64, 64);
             App.IsEffectApplied = false;
             Effects.MODE = "COLOR";
             Frame = PhoneHost.Program.Start();
