@@ -68,10 +68,10 @@ namespace ColorEffect
         }
 
         //this method aggregates coloring technique
-        public static int[] ColorPixels(int a, int b, int c, int d)
+        public static int[] ColorPixels(int x1, int y1, int x2, int y2)
         {
             RADIUS_SIZE = (int)App.ColorBrushSize;
-            moveXY(a, b, c, d);
+            moveXY(x1, y1, x2, y2);
             return _resultPixels;
         }
 
@@ -238,39 +238,39 @@ namespace ColorEffect
         }
 
         //Calculate coloring positions on drawing
-        private static void moveXY(int xx1, int yy1, int xx2, int yy2)
+        private static void moveXY(int x1, int y1, int x2, int y2)
         {
 
-            int px1 = xx1 < xx2 ? xx1 : xx2;
-            int px2 = xx1 > xx2 ? xx1 : xx2;
-            int py1 = xx1 < xx2 ? yy1 : yy2;
-            int py2 = xx1 < xx2 ? yy2 : yy1;
+            int px1 = x1 < x2 ? x1 : x2;
+            int px2 = x1 > x2 ? x1 : x2;
+            int py1 = x1 < x2 ? y1 : y2;
+            int py2 = x1 < x2 ? y2 : y1;
 
             // one position a pixel along the longer side, so steep and vertical strokes are painted too
             int steps = Math.Max(px2 - px1, Math.Abs(py2 - py1));
 
-            int mx = leftMargin + imgWidth;
-            int my = topMargin + imgHeight;
+            int imageRight = leftMargin + imgWidth;
+            int imageBottom = topMargin + imgHeight;
 
             for (int step = 0; step < steps; step++)
             {
                 int x = px1 + (px2 - px1) * step / steps;
                 int y = py1 + (py2 - py1) * step / steps;
 
-                int yyy = y - topMargin;
-                int xxx = x - leftMargin;
+                int imageY = y - topMargin;
+                int imageX = x - leftMargin;
 
-                if (x < leftMargin + 1 || x > mx - 1 || y < topMargin + 1 || y > my - 1)
+                if (x < leftMargin + 1 || x > imageRight - 1 || y < topMargin + 1 || y > imageBottom - 1)
                     continue;
 
-                for (int j = yyy - RADIUS_SIZE; j < yyy + RADIUS_SIZE; j++)
+                for (int j = imageY - RADIUS_SIZE; j < imageY + RADIUS_SIZE; j++)
                 {
-                    for (int i = xxx - RADIUS_SIZE; i < xxx + RADIUS_SIZE; i++)
+                    for (int i = imageX - RADIUS_SIZE; i < imageX + RADIUS_SIZE; i++)
                     {
                         if (i <= 0 || i > imgWidth - 1 || j <= 0 || j > imgHeight - 1)
                             continue;
 
-                        int length = (int)Math.Sqrt((i - xxx) * (i - xxx) + (j - yyy) * (j - yyy));
+                        int length = (int)Math.Sqrt((i - imageX) * (i - imageX) + (j - imageY) * (j - imageY));
 
                         if (length >= RADIUS_SIZE)
                             continue;
