@@ -141,7 +141,7 @@ namespace ColorEffect
                 return;
             }
 
-            h /= (60); // sector 0 to 5
+            h /= 60; // sector 0 to 5
             int i = (int)Math.Floor(h);
             float f = h - i; // fractional part of h
             float p = v * (1 - s);
@@ -275,7 +275,7 @@ namespace ColorEffect
                         if (length >= RADIUS_SIZE)
                             continue;
 
-                        int startIndex = (j) * imgWidth + i;
+                        int startIndex = j * imgWidth + i;
 
                         try
                         {

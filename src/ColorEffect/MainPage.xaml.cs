@@ -441,7 +441,7 @@ namespace ColorEffect
             }
 
             Array.Copy(newPixels, wbRotated.Pixels, newPixels.Length);
-            image1.Source = (wbRotated);
+            image1.Source = wbRotated;
 
             App.SourceImage = App.DefaultImage = wbRotated;
             sourcePixels = newPixels;
