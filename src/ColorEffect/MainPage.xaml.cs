@@ -56,7 +56,7 @@ namespace ColorEffect
         private ApplicationBarMenuItem btnReset;
         private ApplicationBarMenuItem btnHelp;
         private ApplicationBarMenuItem btnAbout;
-        private BackgroundWorker backroungWorker;
+        private BackgroundWorker backgroundWorker;
 
         private SplashScreen splashScreen;
         private Popup splashPopup;
@@ -85,7 +85,7 @@ namespace ColorEffect
                 Child = splashScreen
             };
 
-            backroungWorker = new BackgroundWorker();
+            backgroundWorker = new BackgroundWorker();
             RunBackgroundWorker();
 
 
@@ -188,7 +188,7 @@ namespace ColorEffect
 
         private void RunBackgroundWorker()
         {
-            backroungWorker.DoWork += delegate(object s, DoWorkEventArgs args)
+            backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
             {
                 for (int timer = 100; timer < 1500; timer += 100)
                 {
@@ -199,7 +199,7 @@ namespace ColorEffect
                     }
                 }
             };
-            backroungWorker.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs args)
+            backgroundWorker.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs args)
             {
                 Dispatcher.BeginInvoke(() =>
                 {
@@ -207,7 +207,7 @@ namespace ColorEffect
                     ApplicationBar.IsVisible = true;
                 });
             };
-            backroungWorker.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
         }
 
 
@@ -574,8 +574,8 @@ namespace ColorEffect
         #region OnAboutBtnClick()
         private void OnAboutBtnClick(object sender, EventArgs args)
         {
-            Coding4Fun.Phone.Controls.AboutPrompt aboutPromt = new Coding4Fun.Phone.Controls.AboutPrompt();
-            aboutPromt.Show("Sample Studio Ltd.", "", "info@samplestudio.example", "http://www.samplestudio.example/");
+            Coding4Fun.Phone.Controls.AboutPrompt aboutPrompt = new Coding4Fun.Phone.Controls.AboutPrompt();
+            aboutPrompt.Show("Sample Studio Ltd.", "", "info@samplestudio.example", "http://www.samplestudio.example/");
         }
         #endregion
 
