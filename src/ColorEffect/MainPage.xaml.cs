@@ -222,10 +222,9 @@ namespace ColorEffect
         {
             if (IsImageCaptured)
             {
-                Point point = e.GetPosition(ImageBoard);
                 currentPoint = e.GetPosition(ImageBoard);
 
-                p2 = point;
+                p2 = currentPoint;
 
                 resultPixels = Effects.ColorPixels((int)currentPoint.X, (int)currentPoint.Y,(int)oldPoint.X, (int)oldPoint.Y);
 
