@@ -243,9 +243,9 @@ namespace ColorEffect
                 // State of request is asynchronous.
                 HttpWebRequest loWebRequest = (HttpWebRequest)asynchronousResult.AsyncState;
                 HttpWebResponse loWebResponse = (HttpWebResponse)loWebRequest.EndGetResponse(asynchronousResult);
-                Stream of_response = loWebResponse.GetResponseStream();
-                StreamReader oo_streamRead = new StreamReader(of_response);
-                String responseString = oo_streamRead.ReadToEnd();
+                Stream responseStream = loWebResponse.GetResponseStream();
+                StreamReader streamReader = new StreamReader(responseStream);
+                String responseString = streamReader.ReadToEnd();
 
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                 {
@@ -277,8 +277,8 @@ namespace ColorEffect
                 });
 
                 // Close streams
-                of_response.Close();
-                oo_streamRead.Close();
+                responseStream.Close();
+                streamReader.Close();
                 loWebResponse.Close();
             }
             catch(Exception ex)
